@@ -45,7 +45,7 @@ namespace UserModule_DORTAVIA
                 __context__.SourceCodeLine = 218;
                 WaitForInitializationComplete();
                 __context__.SourceCodeLine = 220;
-                MYCLASS.Configure( (uint)( PROCESSORID .Value)) ; 
+                MYCLASS.Configure( (ushort)( PROCESSORID .Value)) ; 
                 __context__.SourceCodeLine = 221;
                 MYCLASS . updateData = MYCALLBACK; 
                 __context__.SourceCodeLine = 222;
@@ -56,7 +56,7 @@ namespace UserModule_DORTAVIA
                 for ( I  = __FN_FORSTART_VAL__40; (__FN_FORSTEP_VAL__40 > 0)  ? ( (I  >= __FN_FORSTART_VAL__40) && (I  <= __FN_FOREND_VAL__40) ) : ( (I  <= __FN_FORSTART_VAL__40) && (I  >= __FN_FOREND_VAL__40) ) ; I  += (ushort)__FN_FORSTEP_VAL__40) 
                     { 
                     __context__.SourceCodeLine = 224;
-                    MYCLASS . AddRequest( TOKEN_NAME [ I].ToString()  , (uint)( I )) ; 
+                    MYCLASS . AddRequest( TOKEN_NAME [ I].ToString()  , (ushort)( I )) ; 
                     __context__.SourceCodeLine = 222;
                     }
                 
