@@ -334,6 +334,7 @@ namespace PrivaVan
 					{
                         CrestronConsole.PrintLine("filepath is {0} and I do exist", FilePath);
                         BuildObject(readJson());
+						localFileHash = generateHash(readJson());
 					}
 					if(!File.Exists(FilePath))
 					{
