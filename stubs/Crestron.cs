@@ -12,9 +12,7 @@ namespace Crestron.SimplSharp
     public class CCriticalSection
     {
         public void Enter() { Monitor.Enter(this); }
-
-        // Leave by a thread that does not hold the section does nothing.
-        public void Leave() { if (Monitor.IsEntered(this)) Monitor.Exit(this); }
+        public void Leave() { Monitor.Exit(this); }
     }
 
     public class CEvent

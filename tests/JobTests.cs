@@ -82,6 +82,7 @@ public class JobTests : IDisposable
         cs.WriteFile();
         Assert.Equal("{\"on\":false}", File.ReadAllText(file));
         Assert.Contains("does not exist in the dictionary", output.ToString());
+        Assert.DoesNotContain("Error in", output.ToString());
         cs.ReadFile();
         cs.SetStoreInput(1, 1);
         cs.Store();

@@ -245,7 +245,6 @@ namespace PrivaVan
 
 		private void CreateFile()
 		{
-			CCriticalSection fileLock = new CCriticalSection();
 			try
 			{
 				fileLock.Enter();
@@ -411,9 +410,9 @@ namespace PrivaVan
 
 		public void WriteFile()
 		{
-			CCriticalSection fileLock = new CCriticalSection();
 			try
 			{
+				fileLock.Enter();
 				JObject temp = new JObject();
 				if(!objectDictionary.TryGetValue(ProcessorID,out temp))
 				{
@@ -421,7 +420,6 @@ namespace PrivaVan
 					return;
 				}
 				var writeContents = JsonConvert.SerializeObject(temp);
-				fileLock.Enter();
 				using (FileStream stream = new FileStream(FilePath, FileMode.Create, FileAccess.Write))
 				{
 					StreamWriter writer = new StreamWriter(stream);
