@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Text;
 using Crestron.SimplSharp;
@@ -78,7 +79,7 @@ namespace PrivaVan
 		{
 			bool enabled;
 			debugFlags.TryGetValue(ComponentID, out enabled);
-			Debugger.WriteIf(enabled, message);
+			Debug.WriteIf(enabled, message);
 			if(enabled)
 			{
 				CrestronConsole.PrintLine(message);

@@ -47,14 +47,6 @@ namespace Crestron.SimplSharp
             Console.WriteLine(args.Length > 0 ? string.Format(message, args) : message);
         }
     }
-
-    public static class Debugger
-    {
-        public static void WriteIf(bool condition, string message)
-        {
-            System.Diagnostics.Debug.WriteLineIf(condition, message);
-        }
-    }
 }
 
 namespace Crestron.SimplSharp.CrestronIO
