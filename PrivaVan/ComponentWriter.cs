@@ -14,7 +14,7 @@ namespace PrivaVan
         public IProcessor myProcessor { get => Processor; set => Processor = value;}
         public ushort ProcessorID { get => procID; set => procID = value; }
 
-        public void SetProcessor(IProcessor newProcessorID)
+        public void SetProcessor(IProcessor newProcessor)
         {
         }
 
@@ -62,15 +62,15 @@ namespace PrivaVan
 
         }
 
-        static void ProcessToken(string JsonPath, JValue newValue, ushort componentID)
+        static void ProcessToken(string JsonPath, JValue newValue, ushort processorID)
         {
             try
             {
                 writeLock.Enter();
                 JObject readObject = new JObject();
-                if (FileProcessor.objectDictionary.ContainsKey(componentID))
+                if (FileProcessor.objectDictionary.ContainsKey(processorID))
                 {
-                    readObject = FileProcessor.objectDictionary[componentID];
+                    readObject = FileProcessor.objectDictionary[processorID];
                 }
                 JToken writeToken = readObject.SelectToken(JsonPath);
 
@@ -229,7 +229,7 @@ namespace PrivaVan
 
                         if (testPath == JsonPath)
                         {
-                            EditObject(JsonPath, newValue, readObject, componentID);
+                            EditObject(JsonPath, newValue, readObject, processorID);
                         }
 
                     }
@@ -238,13 +238,13 @@ namespace PrivaVan
                 {
                     //current path is valid need to update
                    
-                    EditObject(JsonPath, newValue, readObject, componentID);
+                    EditObject(JsonPath, newValue, readObject, processorID);
                 }
             }
             catch (Exception e)
             {
 
-                GlobalDebugger.DebugPrint(componentID, "Exception Occurred in ComponentWriter.WriteToken : " + e.Message);
+                GlobalDebugger.DebugPrint(processorID, "Exception Occurred in ComponentWriter.WriteToken : " + e.Message);
                 ErrorLog.Exception("Exception Occurred in ComponentWriter.WriteToken", e);
             }
             finally
@@ -254,20 +254,20 @@ namespace PrivaVan
            
         }
 
-        static void EditObject(string JsonPath, JValue newValue, JObject writeObject, ushort componentID)
+        static void EditObject(string JsonPath, JValue newValue, JObject writeObject, ushort processorID)
         {
             try
             {
                 writeObject.SelectToken(JsonPath).Replace(newValue);
 
 
-                if (!FileProcessor.objectDictionary.ContainsKey(componentID))
+                if (!FileProcessor.objectDictionary.ContainsKey(processorID))
                 {
-                    FileProcessor.objectDictionary.Add(componentID, writeObject);
+                    FileProcessor.objectDictionary.Add(processorID, writeObject);
                 }
                 else
                 {
-                    FileProcessor.objectDictionary[componentID] = writeObject;
+                    FileProcessor.objectDictionary[processorID] = writeObject;
                 }
 
 
@@ -275,7 +275,7 @@ namespace PrivaVan
             catch (Exception e)
             {
 
-                GlobalDebugger.DebugPrint(componentID, "Exception Occurred in ComponentWriter.EditObject : " + e.Message);
+                GlobalDebugger.DebugPrint(processorID, "Exception Occurred in ComponentWriter.EditObject : " + e.Message);
                 ErrorLog.Exception("Exception Occurred in ComponentWriter.EditObject", e);
             }
 

@@ -7,7 +7,7 @@ namespace PrivaVan
         IProcessor myProcessor { get; set; }
         ushort ProcessorID { get; set; }
 
-        void SetProcessor(IProcessor newProcessorID);
+        void SetProcessor(IProcessor newProcessor);
 
         void Configure(ushort processorID);
 

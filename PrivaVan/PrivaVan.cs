@@ -75,10 +75,10 @@ namespace PrivaVan
 	{
 		public static Dictionary<ushort,bool> debugFlags = new Dictionary<ushort, bool>();
 
-		public static void DebugPrint(ushort ComponentID,string message)
+		public static void DebugPrint(ushort ProcessorID,string message)
 		{
 			bool enabled;
-			debugFlags.TryGetValue(ComponentID, out enabled);
+			debugFlags.TryGetValue(ProcessorID, out enabled);
 			Debug.WriteIf(enabled, message);
 			if(enabled)
 			{
@@ -521,9 +521,9 @@ namespace PrivaVan
 		private string generateHash(string data)
 		{
 			byte[] bytes = Encoding.UTF8.GetBytes(data);
-			using (MD5 sha = new MD5CryptoServiceProvider())
+			using (MD5 md5 = new MD5CryptoServiceProvider())
 			{
-				bytes = sha.ComputeHash(bytes);
+				bytes = md5.ComputeHash(bytes);
 				return Encoding.UTF8.GetString(bytes,0,bytes.Length);
 			}
 		}
@@ -623,11 +623,11 @@ namespace PrivaVan
 			}
 		}
 
-		public void SetProcessor(IProcessor newProcessorID)
+		public void SetProcessor(IProcessor newProcessor)
 		{
 			try
 			{
-				myProcessor = newProcessorID;
+				myProcessor = newProcessor;
 			}
 			catch (Exception e)
 			{
