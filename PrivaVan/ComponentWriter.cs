@@ -50,7 +50,7 @@ namespace PrivaVan
         }
         public void WriteDigital(string JsonPath, ushort data)
         {
-            JValue token = new JValue(data>0?true:false);
+            JValue token = new JValue(data > 0);
             WriteToken(JsonPath, token);
 
         }
@@ -117,7 +117,6 @@ namespace PrivaVan
                             {
                                 propertyString = match.Groups["name"].Value;
                                 int index = Int32.Parse(match.Groups["index"].Value);
-                                string arrayStep = match.Groups[0].Value;
                                 JToken propertyToken = readObject.SelectToken(string.Format("{0}{1}",wildPath, propertyString));
                                 if(propertyToken==null)
                                 {
@@ -165,8 +164,6 @@ namespace PrivaVan
                                     if (propertyToken is JArray)
                                     {
                                         JArray arrayToken = (JArray)propertyToken;
-                                        JObject tempObject = new JObject();
-                                        tempObject.Add(propertyString, null);
 
                                         if (index >= arrayToken.Count)
                                         {
@@ -198,8 +195,6 @@ namespace PrivaVan
 
                                             JValue tempValue = (JValue)propertyToken;
 
-                                            JProperty tempProp = new JProperty(step, null);
-                                           
                                             parentArray.Add(tempValue);
                                             
                                         }

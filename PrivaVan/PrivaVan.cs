@@ -98,8 +98,7 @@ namespace PrivaVan
 			{
 				if(requestToken != null)
 				{
-					string tempString = (requestToken.ToString());
-					return tempString.Trim('"');
+					return requestToken.ToString().Trim('"');
 				}
 				else
 				{
@@ -380,9 +379,7 @@ namespace PrivaVan
 								tempObject = objectDictionary[ProcessorID];
 								foreach (var r in reader.componentObjects)
 								{
-									JToken node = (tempObject).SelectToken(r.requestString);
-
-									r.requestToken = node;
+									r.requestToken = tempObject.SelectToken(r.requestString);
 								}
 								reader.updateValues();
 							}
@@ -414,7 +411,7 @@ namespace PrivaVan
 			try
 			{
 				fileLock.Enter();
-				JObject temp = new JObject();
+				JObject temp;
 				if(!objectDictionary.TryGetValue(ProcessorID,out temp))
 				{
 					GlobalDebugger.DebugPrint(ProcessorID, String.Format("Key {0} does not exist in the dictionary", ProcessorID));
@@ -460,7 +457,6 @@ namespace PrivaVan
 				this.ProcessorID = ProcessorID;
 				FilePath = JsonSource;
 				RegistrationUtility.RegisterProcessor(this);
-				var components = RegistrationUtility.GetComponents(this.ProcessorID);
 			}
 			catch (Exception e)
 			{
@@ -477,16 +473,13 @@ namespace PrivaVan
 			try
 			{
 				CrestronConsole.PrintLine("debugStatus: " + debugStatus);
-				bool finalStatus;
 				if(!GlobalDebugger.debugFlags.ContainsKey(ProcessorID))
 				{
-					finalStatus = debugStatus > 0 ? true : false;
-					GlobalDebugger.debugFlags.Add(ProcessorID,debugStatus > 0 ? true : false);
+					GlobalDebugger.debugFlags.Add(ProcessorID,debugStatus > 0);
 				}
 				else
 				{
-                    finalStatus = debugStatus > 0 ? true : false;
-                    GlobalDebugger.debugFlags[ProcessorID] = debugStatus > 0 ? true : false;
+                    GlobalDebugger.debugFlags[ProcessorID] = debugStatus > 0;
 				}
 			}
 			catch (Exception e)
