@@ -45,7 +45,7 @@ namespace UserModule_CCI_JSON_DIGITALREAD
         
         public override object FunctionMain (  object __obj__ ) 
             { 
-            ushort __SPLS_TMPVAR__WAITLABEL_0001__ = (ushort) ( 0 ) ;
+            ushort I = (ushort) ( 0 ) ;
             try
             {
                 SplusExecutionContext __context__ = SplusFunctionMainStartCode();
@@ -54,15 +54,15 @@ namespace UserModule_CCI_JSON_DIGITALREAD
                 __context__.SourceCodeLine = 219;
                 MYCLASS . Configure ( PROCESSORID  .Value ) ; 
                 __context__.SourceCodeLine = 220;
-                MYCLASS . updateData = (PrivaVan.ComponentReader.updateHandler)MYCALLBACK; 
+                MYCLASS . updateData = MYCALLBACK; 
                 __context__.SourceCodeLine = 221;
                 ushort __FN_FORSTART_VAL__1 = (ushort) ( 1 ) ;
                 ushort __FN_FOREND_VAL__1 = (ushort)TOKEN_NAME__Parameter__; 
                 int __FN_FORSTEP_VAL__1 = (int)1; 
-                for ( __SPLS_TMPVAR__WAITLABEL_0001__  = __FN_FORSTART_VAL__1; (__FN_FORSTEP_VAL__1 > 0)  ? ( (__SPLS_TMPVAR__WAITLABEL_0001__  >= __FN_FORSTART_VAL__1) && (__SPLS_TMPVAR__WAITLABEL_0001__  <= __FN_FOREND_VAL__1) ) : ( (__SPLS_TMPVAR__WAITLABEL_0001__  <= __FN_FORSTART_VAL__1) && (__SPLS_TMPVAR__WAITLABEL_0001__  >= __FN_FOREND_VAL__1) ) ; __SPLS_TMPVAR__WAITLABEL_0001__  += (ushort)__FN_FORSTEP_VAL__1 ) 
+                for ( I  = __FN_FORSTART_VAL__1; (__FN_FORSTEP_VAL__1 > 0)  ? ( (I  >= __FN_FORSTART_VAL__1) && (I  <= __FN_FOREND_VAL__1) ) : ( (I  <= __FN_FORSTART_VAL__1) && (I  >= __FN_FOREND_VAL__1) ) ; I  += (ushort)__FN_FORSTEP_VAL__1 ) 
                     { 
                     __context__.SourceCodeLine = 223;
-                    MYCLASS . AddRequest ( TOKEN_NAME [(int)( __SPLS_TMPVAR__WAITLABEL_0001__  )].ToString(), (ushort)( __SPLS_TMPVAR__WAITLABEL_0001__ ) ) ; 
+                    MYCLASS . AddRequest ( TOKEN_NAME [(int)( I  )].ToString(), (ushort)( I ) ) ; 
                     __context__.SourceCodeLine = 221;
                     } 
                 

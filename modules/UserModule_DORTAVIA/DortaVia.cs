@@ -49,8 +49,7 @@ namespace UserModule_DORTAVIA
                 __context__.SourceCodeLine = 221;
                 MYCLASS . updateData = MYCALLBACK; 
                 __context__.SourceCodeLine = 222;
-                ushort __FN_FROM_40 = (ushort) ( 1 ) ; 
-                ushort __FN_FORSTART_VAL__40 = __FN_FROM_40;
+                ushort __FN_FORSTART_VAL__40 = (ushort) ( 1 ) ; 
                 ushort __FN_FOREND_VAL__40 = (ushort)TOKEN_NAME__Parameter__; 
                 int __FN_FORSTEP_VAL__40 = 1; 
                 for ( I  = __FN_FORSTART_VAL__40; (__FN_FORSTEP_VAL__40 > 0)  ? ( (I  >= __FN_FORSTART_VAL__40) && (I  <= __FN_FOREND_VAL__40) ) : ( (I  <= __FN_FORSTART_VAL__40) && (I  >= __FN_FOREND_VAL__40) ) ; I  += (ushort)__FN_FORSTEP_VAL__40) 

@@ -57,7 +57,7 @@ namespace UserModule_TORREREL
             
             __context__.SourceCodeLine = 69;
             ushort __FN_FORSTART_VAL__1 = (ushort) ( 1 ) ;
-            ushort __FN_FOREND_VAL__1 = (ushort)10; 
+            ushort __FN_FOREND_VAL__1 = (ushort)TOKEN_NAME__Parameter__; 
             int __FN_FORSTEP_VAL__1 = (int)1; 
             for (  
             
